@@ -1,0 +1,24 @@
+using UnityEngine;
+
+public class Rate : MonoBehaviour 
+{
+	public Rate() 
+    {
+	}
+	
+	void Start () 
+    {
+	
+	}
+	
+	public void ButtonDown()
+    {
+		// Opens the store page in the browser or the store app.
+		Application.OpenURL ("https://play.google.com/store/apps/details?id=com.example.cell");
+	}
+	
+	void Update () 
+    {
+	
+	}
+}
