@@ -197,6 +197,7 @@ namespace UnityEngine
         public static void Step()
         {
             var scripts = Enable();
+            // In hierarchy order, so that a parent starts before its children.
             foreach (var b in scripts.Where(b => !b.started)) { b.started = true; Send(b, "Start"); }
             SendAll(scripts, "FixedUpdate");
 
