@@ -153,7 +153,7 @@ public class ConnectDots : MonoBehaviour {
         }
     }
 
-    void BlackColor()
+    protected void BlackColor()
     {
         if(HitTransform!=null)
         {

@@ -75,20 +75,7 @@ public class DotsSc : ConnectDots {
                         transformTBconnected = null;
                         // HitTransform still holds the last hit, so its dots go back to black
                         // here.
-                        foreach (Transform t in HitTransform)
-                        {
-                            if (t.GetComponent<SpriteRenderer>().color != Color.red)
-                            {
-                                t.GetComponent<SpriteRenderer>().color = Color.black;
-                            }
-                        }
-                        foreach (Transform t in transform)
-                        {
-                            if (t.GetComponent<SpriteRenderer>().color != Color.red)
-                            {
-                                t.GetComponent<SpriteRenderer>().color = Color.black;
-                            }
-                        }
+                        BlackColor();
                         ColorLock = false;
                     }
                 }
