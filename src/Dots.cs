@@ -373,7 +373,16 @@ public class Dots : MonoBehaviour
             // only.
             if(Physics.Raycast(WorldHitPos, Vector3.forward, out hit, 2.5f, 1 << layerDots))
             {
-                // Lock2 lets enter fire once per hover; it is reset only when the ray misses.
+                // Lock2 lets enter fire once per hover; it is reset when the ray misses, or when it
+                // moves straight onto another slot, which is exited first.
+                if (Lock2==true & hit.transform != PrevHit)
+                {
+                    if (PrevHit != null)
+                    {
+                        OnTriggerExitX(PrevHit);
+                    }
+                    Lock2 = false;
+                }
                 if (Lock2==false)
                 {
                     OnTriggerEnterX(hit.transform);

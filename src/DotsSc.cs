@@ -45,6 +45,14 @@ public class DotsSc : ConnectDots {
                 RaycastHit hit;
                 if (Physics.Raycast(WorldHitPos, Vector3.forward, out hit, 2.5f, 1 << layerDots))
                 {
+                    // Moving straight from one end onto another ends the old hover first, as a miss
+                    // would.
+                    if ((ColorLock == true) & (hit.transform != HitTransform))
+                    {
+                        transformTBconnected = null;
+                        BlackColor();
+                        ColorLock = false;
+                    }
                     HitTransform = hit.transform;
                     // Only highlights when both ends still have free dots; ColorLock keeps this to
                     // one pass per hover.

@@ -124,8 +124,9 @@ public class Manager1 : MonoBehaviour {
 	}
 
 	public void UpdateConnections(){
-		// counter is zeroed at the end of this method, so every call recounts the connected
-		// structures from scratch.
+		// counter is zeroed here, as Update may have left it at a wave index, and at the end of
+		// this method, so every call recounts the connected structures from scratch.
+		counter = 0;
 		foreach (Transform Struct in Structure) {
 			if(Struct.GetComponent<StructureSC>().Connected)
 			{counter = counter + 1;}

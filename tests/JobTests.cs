@@ -79,7 +79,9 @@ public class JobTests
     {
         Play();
         Game.Mouse(End("P1", 1).position, true);
+        Game.Mouse(Slot("S2", "A").position, true);
         Game.Mouse(Slot("S1", "A").position, true);
+        Assert.False(Slot("S2", "A").GetComponent<SpriteRenderer>().enabled);
         Assert.True(Slot("S1", "A").GetComponent<SpriteRenderer>().enabled);
         Assert.Equal(Color.green, Slot("S1", "A").GetComponent<SpriteRenderer>().color);
         Game.Mouse(Slot("S1", "A").position, false);
@@ -114,6 +116,12 @@ public class JobTests
         Assert.Equal("Connections: 1", Text("ConnectionsTxt"));
         Game.Do("wait 0.5");
         Assert.Null(Find("BigResults"));
+
+        // Put back while the panel waves out again, the count still starts from nothing.
+        Solve("P1");
+        Game.Do("drag P1 1 -3 3");
+        DragTo(End("P1", 1).position, Slot("S1", "A").position);
+        Assert.Equal("Connections: 2", Text("ConnectionsTxt"));
     }
 
     [Fact]
@@ -240,6 +248,7 @@ public class JobTests
         Game.Piece(null, "Z", 2, 1, new Vector3(6, 3, 0), true);
         PlayerLoop.Step();
         Game.Mouse(new Vector3(0, 3.5f, 0), true);
+        Game.Mouse(new Vector3(6.4f, 3.5f, 0), true);
         Game.Mouse(new Vector3(3.4f, 3.5f, 0), true);
         Assert.Equal(("+", "+++"), (Dots("X", 1), Dots("Y", 1)));
         Game.Mouse(new Vector3(3.4f, 3.5f, 0), false);
