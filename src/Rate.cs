@@ -2,10 +2,6 @@ using UnityEngine;
 
 public class Rate : MonoBehaviour 
 {
-	public Rate() 
-    {
-	}
-	
 	void Start () 
     {
 	

@@ -2,8 +2,6 @@ using System;
 
 namespace GoogleMobileAds.Api
 {
-    using System;
-
     /// <summary>
     /// Carries the message for a failed ad load.
     /// </summary>
