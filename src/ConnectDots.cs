@@ -16,8 +16,6 @@ public class ConnectDots : MonoBehaviour {
     public CreatCell parentCell;
     public int OtherAvailableDots;
 
-    Vector2 WorldPos1;
-
     protected LayerMask layerDots;
 
     public Transform HitTransform;

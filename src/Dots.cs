@@ -24,9 +24,6 @@ public class Dots : MonoBehaviour
 
     bool MouseDown = false;
 
-    Vector3 InitBoxCoolCenter;
-    Vector3 InitBoxCoolSize;
-
 
     bool Lock2 = false;
     public Transform PrevHit;

@@ -6,11 +6,9 @@ public class createPuzzle : MonoBehaviour {
 	public int counter = 0;
 	
 	private int Temp1;
-	private int Temp2;
 
 		
 	private GameObject TempG;
-	private GameObject PrevTempG;
 	
 	public List<Vector2> DotList = new List<Vector2>();
 	public Transform CellSPref;
