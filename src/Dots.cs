@@ -10,7 +10,7 @@ public class Dots : MonoBehaviour
 
     public Transform parentCell;
 
-    bool Lock1 = false;
+    bool DragLock = false;
     Vector3 WorldPos;
     Vector3 WorldHitPos;
 
@@ -25,9 +25,9 @@ public class Dots : MonoBehaviour
     bool MouseDown = false;
 
 
-    bool Lock2 = false;
+    bool HoverLock = false;
     public Transform PrevHit;
-    bool Lock3 = false;
+    bool HitLock = false;
     LayerMask layerDots;
 
 
@@ -104,7 +104,7 @@ public class Dots : MonoBehaviour
 
     void OnMouseDrag()
     {
-        Lock1 = true;
+        DragLock = true;
     }
 
     void OnMouseUp()
@@ -131,7 +131,7 @@ public class Dots : MonoBehaviour
         transform.localPosition = initPos;
         Body.localEulerAngles = new Vector3(0, 0, Body.localEulerAngles.z);
         MouseDown = false;
-        Lock1 = false;
+        DragLock = false;
         parentCell.GetComponent<Rigidbody>().isKinematic = true;
 
         // The hinge must go before the body turns kinematic again matters less than before the
@@ -355,7 +355,7 @@ public class Dots : MonoBehaviour
     void Update()
     {
         // Set by OnMouseDrag and cleared on release, so this runs only during a drag.
-        if(Lock1==true)
+        if(DragLock==true)
         {
             WorldPos = Camera.main.ScreenToWorldPoint(Input.mousePosition);
             WorldPos= new Vector3(WorldPos.x, WorldPos.y, 0);
@@ -370,30 +370,30 @@ public class Dots : MonoBehaviour
             // only.
             if(Physics.Raycast(WorldHitPos, Vector3.forward, out hit, 2.5f, 1 << layerDots))
             {
-                // Lock2 lets enter fire once per hover; it is reset when the ray misses, or when it
-                // moves straight onto another slot, which is exited first.
-                if (Lock2==true & hit.transform != PrevHit)
+                // HoverLock lets enter fire once per hover; it is reset when the ray misses, or when
+                // it moves straight onto another slot, which is exited first.
+                if (HoverLock==true & hit.transform != PrevHit)
                 {
                     if (PrevHit != null)
                     {
                         OnTriggerExitX(PrevHit);
                     }
-                    Lock2 = false;
+                    HoverLock = false;
                 }
-                if (Lock2==false)
+                if (HoverLock==false)
                 {
                     OnTriggerEnterX(hit.transform);
                     PrevHit = hit.transform;
-                    Lock2 = true;
-                    Lock3 = true;
+                    HoverLock = true;
+                    HitLock = true;
                 }
             }
             else
             {
-                if(Lock3==true)
+                if(HitLock==true)
                 {
-                    Lock2 = false;
-                    Lock3 = false ;
+                    HoverLock = false;
+                    HitLock = false ;
                 }
                 // Exit runs every missed frame while PrevHit is set; it clears PrevHit itself so
                 // it stops after one call.

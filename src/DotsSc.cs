@@ -9,7 +9,7 @@ public class DotsSc : ConnectDots {
     Vector3 WorldPos;
     Vector3 WorldHitPos;
 
-    bool Lock1 = false;
+    bool DragLock = false;
 
     bool ColorLock = false;
 
@@ -24,18 +24,18 @@ public class DotsSc : ConnectDots {
 
     void OnMouseDrag()
     {
-        Lock1 = true;
+        DragLock = true;
     }
 
     void OnMouseUp()
     {
-        Lock1 = false;
+        DragLock = false;
         OnMouseUpX();
     }
 
         void Update()
         {
-            if (Lock1 == true)
+            if (DragLock == true)
             {
                 WorldPos = Camera.main.ScreenToWorldPoint(Input.mousePosition);
                 WorldPos = new Vector3(WorldPos.x, WorldPos.y, 0);

@@ -16,9 +16,9 @@ public class Manager1 : MonoBehaviour {
 	public Text StatusTxt;
 
 	private int counter = 0;
-	private int Counter2= 0;
+	private int FreeSides= 0;
 
-	private bool Lock1 = false;
+	private bool ActiveCellsLock = false;
 	private bool NotSolved = false;
 
 	private List<Transform> ActiveCells = new List<Transform>();
@@ -59,8 +59,8 @@ public class Manager1 : MonoBehaviour {
 		StatusTxt.text = "INCOMPLETE";
 		StatusTxt.color = new Color32 (255, 69, 0, 170);
 		counter = 0;
-		Counter2= 0;
-		Lock1 = false;
+		FreeSides= 0;
+		ActiveCellsLock = false;
 		ActiveCells.Clear ();
 		NotSolved = false;
 		timer = 0;
@@ -135,9 +135,9 @@ public class Manager1 : MonoBehaviour {
 
 		// The level is judged only once there are at least as many connections as cells.
 		if (counter >= Cells.childCount) {
-			// Lock1 fills ActiveCells once per level, so later calls don't add duplicates. Reset
-			// clears both.
-			if (!Lock1) {
+			// ActiveCellsLock fills ActiveCells once per level, so later calls don't add duplicates.
+			// Reset clears both.
+			if (!ActiveCellsLock) {
 				foreach (Transform Cell in Cells) {
 					CreatCell cellScript = Cell.GetComponent<CreatCell> ();
 					if (cellScript.ActiveObj1 != null)
@@ -158,15 +158,15 @@ public class Manager1 : MonoBehaviour {
 								if (sides.ConnectedTo.Count > 0) {
 									foreach (Transform OtherSide in sides.ConnectedTo) {
 										if (OtherSide.GetComponent<BGSides> ().ConnectedDotSide == null)
-										{Counter2 = Counter2 + 1;}
+										{FreeSides = FreeSides + 1;}
 									}
 									// The connection is flagged as wrong when the neighbouring
 									// free sides outnumber the dots left, or when none are free.
-									if (cellDots.AvailableDots < Counter2)
+									if (cellDots.AvailableDots < FreeSides)
 									{prevHit.GetComponent<Animation> ().Play ("WrongConnection");}
-									else if (Counter2 == 0)
+									else if (FreeSides == 0)
 									{prevHit.GetComponent<Animation> ().Play ("WrongConnection");}
-									Counter2 = 0;
+									FreeSides = 0;
 								} else if (sides.ConnectedTo.Count == 0 & cellDots.DotCount > 0) {
 									prevHit.GetComponent<Animation> ().Play ("WrongConnection");
 								}
@@ -197,7 +197,7 @@ public class Manager1 : MonoBehaviour {
 			} else {
 				PlayResult ("INCOMPLETE", "WaveCell", new Color32 (131, 0, 0, 255));
 			}
-			Lock1 = true;
+			ActiveCellsLock = true;
 		} else if (BigResults.gameObject.activeSelf) {
 			// Too few connections while the result panel is showing starts the wave-out that hides
 			// the panel.
