@@ -37,23 +37,23 @@ public class ConnectDots : MonoBehaviour {
         if(transformTBconnected!=null)
         {
             
-            ConnectDots tempDotsSc = transformTBconnected.GetComponent<ConnectDots>();
+            ConnectDots tempConnectDots = transformTBconnected.GetComponent<ConnectDots>();
             if (ConnectedEndList.Contains(transformTBconnected)==false)
             {
                 ConnectedEndList.Add(transformTBconnected);
             }
-            if(tempDotsSc.ConnectedEndList.Contains(transform)==false)
+            if(tempConnectDots.ConnectedEndList.Contains(transform)==false)
             {
-                tempDotsSc.ConnectedEndList.Add(transform);
+                tempConnectDots.ConnectedEndList.Add(transform);
             }
             // The smaller free count is shared, e.g. 3 free against 2 gives 1 left here and 0
             // there, and 2 is recorded on both sides.
-            if(AvailableDots>= tempDotsSc.AvailableDots)
+            if(AvailableDots>= tempConnectDots.AvailableDots)
             {
-                AvailableDots -= tempDotsSc.AvailableDots;
-                DotsShared.Add(tempDotsSc.AvailableDots);
-                tempDotsSc.DotsShared.Add(tempDotsSc.AvailableDots);
-                for (int j=0;j<tempDotsSc.AvailableDots;j++)
+                AvailableDots -= tempConnectDots.AvailableDots;
+                DotsShared.Add(tempConnectDots.AvailableDots);
+                tempConnectDots.DotsShared.Add(tempConnectDots.AvailableDots);
+                for (int j=0;j<tempConnectDots.AvailableDots;j++)
                 {
                     transform.GetChild(0).GetComponent<SpriteRenderer>().color = Color.red;
                     transformTBconnected.GetChild(0).transform.GetComponent<SpriteRenderer>().color = Color.red;
@@ -62,13 +62,13 @@ public class ConnectDots : MonoBehaviour {
                     transform.GetChild(0).SetAsLastSibling();
                     transformTBconnected.GetChild(0).SetAsLastSibling();
                 }
-                tempDotsSc.AvailableDots = 0;
+                tempConnectDots.AvailableDots = 0;
             }
             else
             {
-                tempDotsSc.AvailableDots -= AvailableDots;
+                tempConnectDots.AvailableDots -= AvailableDots;
                 DotsShared.Add(AvailableDots);
-                tempDotsSc.DotsShared.Add(AvailableDots);
+                tempConnectDots.DotsShared.Add(AvailableDots);
                 for (int j = 0; j < AvailableDots; j++)
                 {
                     transformTBconnected.GetChild(0).transform.GetComponent<SpriteRenderer>().color = Color.red;
@@ -128,24 +128,24 @@ public class ConnectDots : MonoBehaviour {
 
     void CheckIfOtherSideStillConnected()
     {
-        GameObject temOp;
+        GameObject otherEnd;
         if(ParentCell.GetComponent<CreatCell>().ActiveObj1 != gameObject)
         {
-            temOp = ParentCell.GetComponent<CreatCell>().ActiveObj1;
+            otherEnd = ParentCell.GetComponent<CreatCell>().ActiveObj1;
         }
         else
         {
-            temOp = ParentCell.GetComponent<CreatCell>().ActiveObj2;
+            otherEnd = ParentCell.GetComponent<CreatCell>().ActiveObj2;
         }
 
-        if(temOp!=null)
+        if(otherEnd!=null)
         {
-            for (int i = 0; i < temOp.GetComponent<ConnectDots>().ConnectedEndList.Count; i++)
+            for (int i = 0; i < otherEnd.GetComponent<ConnectDots>().ConnectedEndList.Count; i++)
             {
                 // Resets the other end once for each of its links whose box no longer overlaps it.
-                if (temOp.GetComponent<BoxCollider>().bounds.Intersects(temOp.GetComponent<ConnectDots>().ConnectedEndList[i].GetComponent<BoxCollider>().bounds)==false)
+                if (otherEnd.GetComponent<BoxCollider>().bounds.Intersects(otherEnd.GetComponent<ConnectDots>().ConnectedEndList[i].GetComponent<BoxCollider>().bounds)==false)
                 {
-                    temOp.GetComponent<ConnectDots>().ResetThisSideCellDots();
+                    otherEnd.GetComponent<ConnectDots>().ResetThisSideCellDots();
                 }
             }
         }

@@ -5,10 +5,10 @@ public class createPuzzle : MonoBehaviour {
 	//BlackPointsTransforms
 	public int counter = 0;
 	
-	private int Temp1;
+	private int DotNum;
 
 		
-	private GameObject TempG;
+	private GameObject Cell;
 	
 	public List<Vector2> DotList = new List<Vector2>();
 	public Transform CellSPref;
@@ -18,15 +18,15 @@ public class createPuzzle : MonoBehaviour {
 	void Start () {
         
 			// The integer Random.Range excludes its max, so the dot count is 1 to 3.
-			Temp1 = Random.Range(1, 4);
+			DotNum = Random.Range(1, 4);
 
-			TempG = ((GameObject)GameObject.Instantiate (CellSPref.gameObject));
-										TempG.GetComponent<CreatCell> ().DotNum2 = Temp1;
+			Cell = ((GameObject)GameObject.Instantiate (CellSPref.gameObject));
+										Cell.GetComponent<CreatCell> ().DotNum2 = DotNum;
 		
-			TempG.transform.position = Vector3.zero;
+			Cell.transform.position = Vector3.zero;
 			// Setting parent keeps the world position, so the cell stays at the origin.
-			TempG.transform.parent = CellSP;
-			TempG.GetComponent<CreatCell> ().enabled = true;
+			Cell.transform.parent = CellSP;
+			Cell.GetComponent<CreatCell> ().enabled = true;
 
 
 	
