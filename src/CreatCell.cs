@@ -16,8 +16,8 @@ public class CreatCell : MonoBehaviour {
 		AddDots (ActiveObj2, DotNum2);
 	}
 
-	// One black dot sprite a dot, spaced along the end; an end that the board drags holds Dots,
-	// whose DotCount is the number made.
+	// Adds a black dot sprite for each dot, spaced along the end. An end that holds Dots also gets
+	// the number made as its DotCount.
 	void AddDots (GameObject End, int DotNum) {
 		for (int i = 0; i < DotNum; i++) {
 			GameObject Dot = new GameObject ("Dot");

@@ -58,8 +58,8 @@ public class Dots : MonoBehaviour
         DotP = transform.parent;
         Clicked = GameObject.Find("Clicked").GetComponent<AudioSource>();
         MouseUpFX = GameObject.Find("MouseUp").GetComponent<AudioSource>();
-        // NameToLayer returns a layer index, not a mask, so the raycast in Update shifts it with 1
-        // << layerDots.
+        // NameToLayer returns a layer index, not a mask, so the raycast in Update shifts it with
+        // 1 << layerDots.
         layerDots = LayerMask.NameToLayer("BGCells");
         initRota = transform.localEulerAngles;
         initPos = transform.localPosition;
@@ -134,8 +134,7 @@ public class Dots : MonoBehaviour
         DragLock = false;
         parentCell.GetComponent<Rigidbody>().isKinematic = true;
 
-        // The hinge must go before the body turns kinematic again matters less than before the
-        // next press, which adds a fresh one.
+        // The next press adds a fresh hinge, so this one goes now.
         Destroy(gameObject.GetComponent<HingeJoint>());
         FaceCam();
         if (BGCellTBConneceted != null)
