@@ -5,9 +5,9 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-// One test a job of ../shared/jobs.md, then the rules they rest on; each starts from a freshly
+// One test for each thing a player does, then the rules those rest on; each starts from a freshly
 // loaded scene with PlayerPrefs cleared, and the engine's state is static, so they run in turn.
-public class JobTests
+public class GameTests
 {
     static void Load(int scene, int level = 1)
     {
